@@ -2,6 +2,7 @@ using Otter;
 using System;
 using August2014Jam.Map;
 using August2014Jam.Platforming;
+using Ship = August2014Jam.Platforming.Ship;
 
 namespace August2014Jam
 {
@@ -73,7 +74,7 @@ namespace August2014Jam
             }
 
             // Fades the black overlay out over 60 frames to reveal the scene.
-            Tween(Overlay.Instance, new { Alpha = 0 }, 60);
+            Tween(Overlay.Instance, new { FadeBlack = 0 }, 60);
 
             // Subscriptions are owned by this scene and dropped together in End through
             // Unsubscribe(this).
