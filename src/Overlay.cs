@@ -51,6 +51,15 @@ namespace August2014Jam
             set { this.imageWhite.Alpha = value; }
         }
 
+        /// <summary>
+        /// Alpha of the dither image; tweened by name from HomeBase.RoutineFinished.
+        /// </summary>
+        public float Dither
+        {
+            get { return this.imageDither.Alpha; }
+            set { this.imageDither.Alpha = value; }
+        }
+
         public override void Added()
         {
             base.Added();

@@ -127,7 +127,7 @@ namespace August2014Jam
                 if (!displaying)
                 {
                     panel.Visible = true;
-                    Tween(panel, new { Height = 16 }, 30).Ease(Ease.SineOut);
+                    Tween(panel, new { PanelHeight = 16 }, 30).Ease(Ease.SineOut);
                     yield return Coroutine.Instance.WaitForFrames(30);
                     displaying = true;
                 }
@@ -147,7 +147,7 @@ namespace August2014Jam
             }
             else if (displaying)
             {
-                Tween(panel, new { Height = 0 }, 30).Ease(Ease.SineOut);
+                Tween(panel, new { PanelHeight = 0 }, 30).Ease(Ease.SineOut);
                 textMessage.String = str;
                 yield return Coroutine.Instance.WaitForFrames(30);
                 displaying = false;

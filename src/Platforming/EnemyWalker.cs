@@ -268,11 +268,11 @@ namespace August2014Jam.Platforming
       yield return Coroutine.Instance.WaitForFrames(60);
 
       // Normal appearance
-      Tween(cap, new { Alpha = 0 }, 15);
-      Tween(this, new { Alpha = 0 }, 15);
+      Tween(cap, new { WhiteOverlay = 0 }, 15);
+      Tween(this, new { WhiteOverlay = 0 }, 15);
       Tween(sprite, new { X = 1 }, 15);
       if (treasure != null)
-        Tween(treasure, new { Alpha = 0 }, 15);
+        Tween(treasure, new { WhiteOverlay = 0 }, 15);
 
       Tween(Overlay.Instance, new { FadeBlack = 0 }, 60);
 
