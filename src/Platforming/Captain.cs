@@ -377,7 +377,7 @@ namespace August2014Jam.Platforming
             #region Debug
             if (DebugInput.Instance.KeyPressed(Key.Num2))
             {
-                var ship = this.Scene.GetEntity<Map.Ship>();
+                var ship = this.Scene.GetEntity<Ship>();
                 if (ship != null)
                 {
                     X = ship.X;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -13,12 +14,16 @@ namespace August2014Jam.Tests
     /// </summary>
     static class Player
     {
+        static float heading;
+
         public static string Play(params object[] steps)
         {
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            heading = 0;
             Core.TreasureCollected = 0;
             Core.TreasureInHomeBase = 0;
             Core.LandingEnabled = true;
+            Core.ScenePlatforming = null;
             var output = new StringWriter();
             Console.SetOut(output);
             Console.SetIn(new Script(steps));
@@ -35,11 +40,78 @@ namespace August2014Jam.Tests
         }
 
         /// <summary>
+        /// Steers the map ship onto the target and stops there, turning while it brakes and then
+        /// thrusting; the ship's heading is known from the turns this script makes.
+        /// </summary>
+        public static Func<string> FlyTo(Func<Otter.Entity> target, int frames = 3000)
+        {
+            float lastX = float.NaN;
+            float lastY = 0;
+            return () =>
+            {
+                Map.Ship ship = Core.SceneMap.Ship;
+                float dx = target().X - ship.X;
+                float dy = target().Y - ship.Y;
+                float speed = float.IsNaN(lastX) ? 0 : Otter.Util.Distance(lastX, lastY, ship.X, ship.Y);
+                lastX = ship.X;
+                lastY = ship.Y;
+                float distance = (float)Math.Sqrt(dx * dx + dy * dy);
+                if ((distance < 8 && ship.IsGoingSlow) || frames-- <= 0)
+                {
+                    return null;
+                }
+                float turn = (float)(Math.Atan2(-dy, dx) * 180 / Math.PI) - heading;
+                turn = ((turn % 360) + 540) % 360 - 180;
+                if (Math.Abs(turn) > 2.5f && distance > 8)
+                {
+                    heading += turn > 0 ? 5 : -5;
+                    return turn > 0 ? "1 Left C" : "1 Right C";
+                }
+                return distance > speed * 12.5f + 4 ? "1 X" : "1 C";
+            };
+        }
+
+        public static Map.Destination NearestPlanet
+        {
+            get
+            {
+                Map.Ship ship = Core.SceneMap.Ship;
+                return Core.SceneMap.GetEntities<Map.Destination>().OrderBy(d => Otter.Util.Distance(d, ship)).First();
+            }
+        }
+
+        /// <summary>
+        /// What each "?" printed, in order.
+        /// </summary>
+        public static string[] Screens(string output)
+        {
+            return output.Split("[screen]").Skip(1).ToArray();
+        }
+
+        /// <summary>
+        /// Walks right, away from the lander, drops an ore there by debug key 7 and runs into it.
+        /// </summary>
+        public static object[] TakeOre
+        {
+            get { return new object[] { "40 Right", "1 Num7", Until(() => Core.TreasureCollected > 0, "Right", 60) }; }
+        }
+
+        /// <summary>
         /// From the title to the map, then the first planet by debug key 1.
         /// </summary>
         public static readonly object[] ToPlanet = { "1 X", "60", "1 Num1", "1" };
 
-        public static Platforming.Captain Captain
+        /// <summary>
+        /// The same, with the first planet's settings made plain: a flat surface and nothing else.
+        /// </summary>
+        public static readonly object[] ToFlatPlanet = { (Func<string>)(() =>
+        {
+            ScenePlatformingConfig c = Core.SceneMap.GetEntity<Map.Destination>().SceneConfig;
+            c.GroundLevelOffset = c.Jagginess = c.Platforms = c.IslandSpots = c.Rooms = c.DecaySpots = c.BreakableChance = c.CreatureChance = 0;
+            return null;
+        }), ToPlanet };
+
+        public static Platforming.Captain TheCaptain
         {
             get { return Core.ScenePlatforming?.GetEntity<Platforming.Captain>(); }
         }
