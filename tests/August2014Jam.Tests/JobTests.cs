@@ -66,7 +66,7 @@ namespace August2014Jam.Tests
             string output = Play("1 X", "60", (Func<string>)(() => { planet = NearestPlanet; return null; }), FlyTo(() => planet), "~Treasures 3", "1", "?");
 
             string screen = Screens(output)[0];
-            Assert.Matches(@"\[text\] \d{4}m", screen);
+            Assert.Contains(string.Format("[text] {0:0000}m", Otter.Util.Distance(Core.SceneMap.HomeBase, Core.SceneMap.Ship)), screen);
             Assert.Contains("[text] " + planet.SceneConfig.Name.ToUpper(), screen);
             Assert.Contains("Caves  ", screen);
             var ore = (System.Collections.Generic.List<Otter.Image>)typeof(HudTreasures)
@@ -171,6 +171,100 @@ namespace August2014Jam.Tests
             Assert.Null(TheCaptain);
             Assert.EndsWith("SceneMap", output.Split('\n').Last(l => l.StartsWith("[frame")).Trim());
             Assert.NotNull(Core.Game.GetScene<SceneMap>());
+        }
+        [Fact]
+        public void StoppedOverHomeTheShipDepositsOneOreASecond()
+        {
+            int before = -1;
+            int after = -1;
+            Play("1 X", "60", "~Treasures 3", Until(() => Core.TreasureInHomeBase == 1), "59", (Func<string>)(() => { before = Core.TreasureInHomeBase; return null; }),
+                "1", (Func<string>)(() => { after = Core.TreasureInHomeBase; return null; }), "300");
+
+            Assert.Equal(1, before);
+            Assert.Equal(2, after);
+            Assert.Equal(3, Core.TreasureInHomeBase);
+            Assert.Equal(0, Core.TreasureCollected);
+            Assert.True(Core.LandingEnabled);
+        }
+
+        [Fact]
+        public void TenthOreRunsTheEndingAndResetsToTheTitle()
+        {
+            SceneMap map = null;
+            float dither = 0;
+            string output = Play("1 X", "60", (Func<string>)(() => { map = Core.SceneMap; return null; }), "~Treasures 10", Until(() => Core.TreasureInHomeBase == 10),
+                "299", (Func<string>)(() => { dither = Overlay.Instance.Dither; return null; }), Until(() => Core.Game.GetScene<SceneTitle>() != null));
+
+            Assert.True(dither > 0.9f);
+            Assert.Matches(@"SceneEnding\s+\[frame \d+\] SceneTitle", output);
+            Assert.NotSame(map, Core.SceneMap);
+            Assert.Equal(99, Core.SceneMap.GetEntities<Destination>().Count);
+            Assert.Equal(0, Core.TreasureInHomeBase);
+            Assert.Equal(0, Core.TreasureCollected);
+            Assert.True(Core.LandingEnabled);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StartShowsTheHelpAndStartAgainClosesIt(bool onPlanet)
+        {
+            Platforming.Ship lander = null;
+            string output = Play(onPlanet ? ToPlanet : new object[] { "1 X", "60" }, "30", (Func<string>)(() => { lander = Core.ScenePlatforming?.Ship; return null; }),
+                "1 Return", "40", "?", "1 Return", "40", "?");
+
+            string[] screens = Screens(output);
+            Assert.Contains("ScenePause", screens[0]);
+            Assert.Contains("[text] Paused!", screens[0]);
+            Assert.Contains("Use (X) or [C] to throw a bomb.", screens[0]);
+            Assert.DoesNotContain("Paused!", screens[1]);
+            Assert.Null(Core.Game.GetScene<ScenePause>());
+            Assert.Contains(onPlanet ? "ScenePlatforming" : "SceneMap", screens[1]);
+            Assert.Same(lander, Core.ScenePlatforming?.Ship);
+        }
+
+        [Fact]
+        public void TutorialPromptsAdvanceAsThePlayerDoesEachStep()
+        {
+            string[] screens = Screens(Play("1 X", "60", "100", "?", "300", "?", "30 X", "300", "?"));
+
+            Assert.Contains("[text] Hold GAMEPAD (A) or KEY [X] to fly.", screens[0]);
+            Assert.Contains("[text] Hold GAMEPAD (A) or KEY [X] to fly.", screens[1]);
+            Assert.Contains("[text] Hold GAMEPAD (X) or KEY [C] to brake.", screens[2]);
+            Assert.True(Tutorial.Instance.CheckStep(GameEvent.TutorialFlying));
+            Assert.False(Tutorial.Instance.CheckStep(GameEvent.TutorialBrake));
+        }
+
+        [Fact]
+        public void DebugConsoleRunsItsCommands()
+        {
+            string output = Play("~WindowScale 3", "1", "?", "~Shader 0", "1", "?", "~Shader 1", "1", "?", "~FullScreen 800 600", "1", "?",
+                "~WindowScale big", "~Treasures 4", "1", (Func<string>)(() => { Assert.Equal(4, Core.TreasureCollected); return null; }),
+                "1 X", "60", "~Reset", "1");
+
+            string[] screens = Screens(output);
+            Assert.Contains("window 960x720 windowed, 1 screen shader(s)", screens[0]);
+            Assert.Contains("0 screen shader(s)", screens[1]);
+            Assert.Contains("1 screen shader(s)", screens[2]);
+            Assert.Contains("window 800x600 fullscreen", screens[3]);
+            Assert.Contains("[console] WindowScale takes (Float)", output);
+            Assert.Matches(@"SceneMap\s+\[console\] Reset\s+\[frame \d+\] SceneTitle", output);
+            Assert.Equal(0, Core.TreasureCollected);
+        }
+
+        [Fact]
+        public void DebugKeysReachAPlanetAndPlaceThings()
+        {
+            Destination first = null;
+            float shipX = 0;
+            Play(ToFlatPlanet, (Func<string>)(() => { first = Core.SceneMap.GetEntity<Destination>(); return null; }), Until(() => TheCaptain != null), "120",
+                "60 Right", "1 Num7", "1", "1 Num8", "1", "1 Num2", (Func<string>)(() => { shipX = Core.ScenePlatforming.Ship.X; return null; }), "1");
+
+            ScenePlatforming level = Core.ScenePlatforming;
+            Assert.Same(first.ScenePlatforming, level);
+            Assert.Equal(2, level.GetEntities<TreasureBigOre>().Count);
+            Assert.Single(level.GetEntities<EnemyWalker>());
+            Assert.Equal(shipX, TheCaptain.X);
         }
     }
 }

@@ -71,12 +71,16 @@ namespace August2014Jam.Tests
             };
         }
 
+        /// <summary>
+        /// The nearest planet that lies at least 200 pixels from the ship.
+        /// </summary>
         public static Map.Destination NearestPlanet
         {
             get
             {
                 Map.Ship ship = Core.SceneMap.Ship;
-                return Core.SceneMap.GetEntities<Map.Destination>().OrderBy(d => Otter.Util.Distance(d, ship)).First();
+                return Core.SceneMap.GetEntities<Map.Destination>().Where(d => Otter.Util.Distance(d, ship) >= 200)
+                    .OrderBy(d => Otter.Util.Distance(d, ship)).First();
             }
         }
 
