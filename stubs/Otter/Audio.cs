@@ -32,12 +32,10 @@ namespace Otter
         /// </summary>
         public int Offset;
         internal bool Playing;
-        internal readonly bool Loop;
 
         public Music(string path, bool loop)
         {
             Files.Check(path);
-            Loop = loop;
             Duration = ReadDuration(File.ReadAllBytes(path));
         }
 

@@ -12,10 +12,10 @@ namespace Otter
         /// </summary>
         public float X;
         public float Y;
-        public float OriginX;
-        public float OriginY;
-        public int Width;
-        public int Height;
+        internal float OriginX;
+        internal float OriginY;
+        internal int Width;
+        internal int Height;
         public Entity Entity { get; internal set; }
 
         internal readonly List<int> Tags = new List<int>();
@@ -145,7 +145,7 @@ namespace Otter
 
     public class CircleCollider : Collider
     {
-        public int Radius;
+        internal int Radius;
 
         public CircleCollider(int radius)
         {
@@ -191,8 +191,8 @@ namespace Otter
             tiles = new bool[TileColumns, TileRows];
         }
 
-        public int TileColumns { get { return Width / tileWidth; } }
-        public int TileRows { get { return Height / tileHeight; } }
+        internal int TileColumns { get { return Width / tileWidth; } }
+        internal int TileRows { get { return Height / tileHeight; } }
 
         public void SetTile(int tileX, int tileY, bool solid = true)
         {

@@ -17,7 +17,6 @@ namespace Otter
         /// </summary>
         public float LifeSpan;
         public bool Collidable = true;
-        public bool Visible = true;
 
         public Scene Scene { get; internal set; }
         internal bool Removing;
@@ -168,12 +167,9 @@ namespace Otter
 
         public virtual void Render()
         {
-            if (Visible)
+            foreach (Graphic graphic in graphics)
             {
-                foreach (Graphic graphic in graphics)
-                {
-                    graphic.Draw();
-                }
+                graphic.Draw();
             }
         }
 

@@ -169,7 +169,7 @@ namespace Otter
     public class Text : Graphic
     {
         public string String;
-        public int FontSize;
+        internal int FontSize;
         public Color OutlineColor;
         public int OutlineThickness;
 
@@ -228,7 +228,7 @@ namespace Otter
     /// </summary>
     public class NineSlice : Image
     {
-        public int PanelWidth;
+        internal int PanelWidth;
         public int PanelHeight;
 
         public NineSlice(string path, int width, int height) : base(path)
@@ -246,16 +246,12 @@ namespace Otter
     /// </summary>
     public class Tilemap : Image
     {
-        readonly int tileWidth;
-        readonly int tileHeight;
         readonly Dictionary<(int, int), int> tiles = new Dictionary<(int, int), int>();
 
         public Tilemap(string path, int width, int height, int tileWidth, int tileHeight) : base(path)
         {
             Width = width;
             Height = height;
-            this.tileWidth = tileWidth;
-            this.tileHeight = tileHeight;
         }
 
         public void SetTile(int tileX, int tileY, int index)
@@ -266,10 +262,10 @@ namespace Otter
 
     public struct Color
     {
-        public float R;
-        public float G;
-        public float B;
-        public float A;
+        internal float R;
+        internal float G;
+        internal float B;
+        internal float A;
 
         public Color(float r, float g, float b, float a = 1)
         {

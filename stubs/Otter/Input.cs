@@ -88,15 +88,14 @@ namespace Otter
 
     public class Button
     {
-        public string Name;
-
+        readonly string name;
         readonly List<Key> keys = new List<Key>();
         bool down;
         bool wasDown;
 
         public Button(string name = "")
         {
-            Name = name;
+            this.name = name;
         }
 
         public Button AddKey(params Key[] keys)

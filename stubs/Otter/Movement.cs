@@ -13,7 +13,7 @@ namespace Otter
     public class Speed
     {
         public float MaxX;
-        public float MaxY;
+        internal float MaxY;
         float x;
         float y;
 
@@ -57,7 +57,7 @@ namespace Otter
     {
         public Speed Speed;
         public float JumpStrength;
-        public float Gravity;
+        readonly float gravity;
         public Dictionary<AccelType, float> Acceleration = new Dictionary<AccelType, float>
         {
             { AccelType.Ground, 20 },
@@ -82,7 +82,7 @@ namespace Otter
         public PlatformingMovement(float speed, float fallSpeed, float gravity)
         {
             Speed = new Speed(speed, fallSpeed);
-            Gravity = gravity;
+            this.gravity = gravity;
         }
 
         public void AddCollision(params int[] tags)
@@ -125,7 +125,7 @@ namespace Otter
             }
             else if (!OnGround)
             {
-                Speed.Y += Gravity;
+                Speed.Y += gravity;
             }
 
             SumSpeedY = Speed.Y;

@@ -96,12 +96,13 @@ namespace August2014Jam.Tests
         {
             Destination planet = null;
             float white = 0;
-            Play("1 X", "60", (Func<string>)(() => { planet = NearestPlanet; return null; }), FlyTo(() => planet), "1", "1 C", "30", (Func<string>)(() => { white = Overlay.Instance.FadeWhite; return null; }), Until(() => Core.ScenePlatforming != null));
+            Play("1 X", "60", (Func<string>)(() => { planet = NearestPlanet; return null; }), FlyTo(() => planet), "1", "1 C", "30", (Func<string>)(() => { white = Overlay.Instance.FadeWhite; return null; }), Until(() => TheCaptain != null));
 
             Assert.InRange(white, 0.3f, 0.7f);
             Assert.Same(planet.ScenePlatforming, Core.ScenePlatforming);
             Assert.Same(planet.SceneConfig, Core.ScenePlatforming.Config);
             Assert.True(planet.SceneConfig.Explored);
+            Assert.Equal(0, Overlay.Instance.FadeBlack);
         }
 
         [Fact]

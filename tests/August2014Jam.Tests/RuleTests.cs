@@ -70,6 +70,24 @@ namespace August2014Jam.Tests
         }
 
         [Fact]
+        public void TutorialPanelOpensWithTheFirstPromptAndClosesAtTheEnd()
+        {
+            var panel = typeof(Tutorial).GetField("panel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            int open = 0;
+            Play("1 X", "60", "100", (Func<string>)(() =>
+            {
+                open = ((Otter.NineSlice)panel.GetValue(Tutorial.Instance)).PanelHeight;
+                Tutorial.Instance.StepComplete(GameEvent.TutorialTakeOff, true);
+                return null;
+            }), "3000");
+
+            var closed = (Otter.NineSlice)panel.GetValue(Tutorial.Instance);
+            Assert.Equal(16, open);
+            Assert.Equal(0, closed.PanelHeight);
+            Assert.False(closed.Visible);
+        }
+
+        [Fact]
         public void PauseClosesOnceWhateverStartIsPressed()
         {
             string output = Play("1 X", "60", "1 Return", "40", "1 Return", "1", "1 Return", "1", "1 Return", "60", "?");
