@@ -2,6 +2,7 @@
 // grids that collide for real with the tagged colliders of their entity's scene.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Otter
 {
@@ -22,10 +23,15 @@ namespace Otter
 
         public void AddTag(params Enum[] tags)
         {
-            foreach (Enum tag in tags)
-            {
-                Tags.Add(Convert.ToInt32(tag));
-            }
+            Tags.AddRange(Numbers(tags));
+        }
+
+        /// <summary>
+        /// Tags are kept as the numbers of their enum values.
+        /// </summary>
+        internal static IEnumerable<int> Numbers(Enum[] tags)
+        {
+            return tags.Select(tag => Convert.ToInt32(tag));
         }
 
         public void CenterOrigin()
@@ -40,12 +46,7 @@ namespace Otter
         /// </summary>
         public Collider Collide(float x, float y, params Enum[] tags)
         {
-            var list = new List<int>();
-            foreach (Enum tag in tags)
-            {
-                list.Add(Convert.ToInt32(tag));
-            }
-            return Collide(x, y, list);
+            return Collide(x, y, Numbers(tags).ToList());
         }
 
         internal Collider Collide(float x, float y, List<int> tags)

@@ -88,14 +88,15 @@ namespace Otter
 
     public class Button
     {
-        readonly string name;
         readonly List<Key> keys = new List<Key>();
         bool down;
         bool wasDown;
 
+        /// <summary>
+        /// The name only labels the button.
+        /// </summary>
         public Button(string name = "")
         {
-            this.name = name;
         }
 
         public Button AddKey(params Key[] keys)

@@ -92,10 +92,7 @@ namespace Otter
 
         public void AddCollision(params Enum[] tags)
         {
-            foreach (Enum tag in tags)
-            {
-                solids.Add(Convert.ToInt32(tag));
-            }
+            solids.AddRange(Collider.Numbers(tags));
         }
 
         bool Solid(float dx, float dy)
