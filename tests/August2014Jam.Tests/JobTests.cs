@@ -14,8 +14,7 @@ namespace August2014Jam.Tests
     {
         static Otter.Image Marker()
         {
-            return (Otter.Image)typeof(OreLocation).GetField("image", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(Core.ScenePlatforming.GetEntity<OreLocation>());
+            return Field<Otter.Image>(Core.ScenePlatforming.GetEntity<OreLocation>(), "image");
         }
 
         [Theory]
@@ -69,9 +68,7 @@ namespace August2014Jam.Tests
             Assert.Contains(string.Format("[text] {0:0000}m", Otter.Util.Distance(Core.SceneMap.HomeBase, Core.SceneMap.Ship)), screen);
             Assert.Contains("[text] " + planet.SceneConfig.Name.ToUpper(), screen);
             Assert.Contains("Caves  ", screen);
-            var ore = (System.Collections.Generic.List<Otter.Image>)typeof(HudTreasures)
-                .GetField("imageTreasures", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(Core.SceneMap.GetEntity<HudTreasures>());
+            var ore = Field<System.Collections.Generic.List<Otter.Image>>(Core.SceneMap.GetEntity<HudTreasures>(), "imageTreasures");
             Assert.Equal(3, ore.Count(i => i.Visible));
         }
 

@@ -85,6 +85,14 @@ namespace August2014Jam.Tests
         }
 
         /// <summary>
+        /// A private field of the game's, where it keeps no other way to see it.
+        /// </summary>
+        public static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+        }
+
+        /// <summary>
         /// What each "?" printed, in order.
         /// </summary>
         public static string[] Screens(string output)

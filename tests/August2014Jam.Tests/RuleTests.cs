@@ -72,16 +72,15 @@ namespace August2014Jam.Tests
         [Fact]
         public void TutorialPanelOpensWithTheFirstPromptAndClosesAtTheEnd()
         {
-            var panel = typeof(Tutorial).GetField("panel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             int open = 0;
             Play("1 X", "60", "100", (Func<string>)(() =>
             {
-                open = ((Otter.NineSlice)panel.GetValue(Tutorial.Instance)).PanelHeight;
+                open = Field<Otter.NineSlice>(Tutorial.Instance, "panel").PanelHeight;
                 Tutorial.Instance.StepComplete(GameEvent.TutorialTakeOff, true);
                 return null;
             }), "3000");
 
-            var closed = (Otter.NineSlice)panel.GetValue(Tutorial.Instance);
+            var closed = Field<Otter.NineSlice>(Tutorial.Instance, "panel");
             Assert.Equal(16, open);
             Assert.Equal(0, closed.PanelHeight);
             Assert.False(closed.Visible);
@@ -127,7 +126,7 @@ namespace August2014Jam.Tests
                 return null;
             }), "1 C", Until(() => block.Scene == null, "", 40), (Func<string>)(() =>
             {
-                shake = (float)typeof(ScenePlatforming).GetField("shakeTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Core.ScenePlatforming);
+                shake = Field<float>(Core.ScenePlatforming, "shakeTimer");
                 return null;
             }), "60", "6 Down C", Until(() => { highest = Math.Min(highest, TheCaptain.Y); trail |= Core.ScenePlatforming.GetEntity<CaptainTrail>() != null; return false; }, "", 40));
 
@@ -142,7 +141,6 @@ namespace August2014Jam.Tests
         {
             EnemyWalker walker = null;
             EnemyWalker underLander = null;
-            var health = typeof(EnemyWalker).GetField("health", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             int afterOne = 0;
             int duringStun = 0;
             Play(ToFlatPlanet, Until(() => TheCaptain != null), "120", "60 Right", "30", (Func<string>)(() =>
@@ -152,12 +150,12 @@ namespace August2014Jam.Tests
                 Core.ScenePlatforming.Add(walker);
                 Core.ScenePlatforming.Add(underLander);
                 return null;
-            }), "1 C", "20", (Func<string>)(() => { afterOne = (int)health.GetValue(walker); return null; }), "1 C", "20",
-                (Func<string>)(() => { duringStun = (int)health.GetValue(walker); return null; }), "40", "1 C", "20");
+            }), "1 C", "20", (Func<string>)(() => { afterOne = Field<int>(walker, "health"); return null; }), "1 C", "20",
+                (Func<string>)(() => { duringStun = Field<int>(walker, "health"); return null; }), "40", "1 C", "20");
 
             Assert.Equal(9, afterOne);
             Assert.Equal(9, duringStun);
-            Assert.Equal(8, (int)health.GetValue(walker));
+            Assert.Equal(8, Field<int>(walker, "health"));
             Assert.NotNull(walker.Scene);
             Assert.Null(underLander.Scene);
         }
