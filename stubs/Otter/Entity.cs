@@ -18,6 +18,9 @@ namespace Otter
         public float LifeSpan;
         public bool Collidable = true;
 
+        /// <summary>
+        /// The scene the entity was last added to, kept after it leaves.
+        /// </summary>
         public Scene Scene { get; internal set; }
         internal bool Removing;
 
@@ -30,7 +33,6 @@ namespace Otter
         readonly List<Graphic> graphics = new List<Graphic>();
         readonly List<Component> components = new List<Component>();
         internal readonly List<Collider> Colliders = new List<Collider>();
-        readonly Tweener tweener = new Tweener();
 
         public Entity(float x = 0, float y = 0)
         {
@@ -141,7 +143,7 @@ namespace Otter
 
         public Tween Tween(object target, object values, float duration, float delay = 0)
         {
-            return tweener.Tween(target, values, duration, delay);
+            return Game.Instance.Tweener.Tween(target, values, duration, delay);
         }
 
         public void RemoveSelf()
@@ -187,7 +189,6 @@ namespace Otter
             {
                 graphic.Update();
             }
-            tweener.Update();
             Timer++;
             if (LifeSpan > 0 && Timer >= LifeSpan)
             {

@@ -30,6 +30,11 @@ namespace Otter
         internal int WindowHeight;
         internal bool Fullscreen;
         internal int Frame;
+        /// <summary>
+        /// Every tween, advanced once a frame as the coroutines are, whether or not its owner is in
+        /// a scene that updates.
+        /// </summary>
+        internal readonly Tweener Tweener = new Tweener();
 
         readonly string title;
         readonly List<Scene> scenes = new List<Scene>();
@@ -199,6 +204,7 @@ namespace Otter
                 session.Controller?.Update();
             }
             Coroutine.Instance.Update();
+            Tweener.Update();
             OnUpdate?.Invoke();
             Top?.UpdateScene();
             ApplySceneChanges();

@@ -1,5 +1,5 @@
 // Stand-in for the Otter engine, written from the game's calls alone: a scene holds entities,
-// graphics, tweens and a camera; only the top scene of the game's stack updates.
+// graphics and a camera; only the top scene of the game's stack updates.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -24,7 +24,6 @@ namespace Otter
         internal readonly List<Entity> Entities = new List<Entity>();
         readonly List<Graphic> graphics = new List<Graphic>();
         readonly List<Entity> removals = new List<Entity>();
-        readonly Tweener tweener = new Tweener();
         bool updating;
 
         public Scene(int width, int height)
@@ -54,7 +53,7 @@ namespace Otter
         /// </summary>
         public void Add(Entity e)
         {
-            if (e.Scene == this && !e.Removing)
+            if (Entities.Contains(e) && !e.Removing)
             {
                 return;
             }
@@ -70,7 +69,7 @@ namespace Otter
         /// </summary>
         public void Remove(Entity e)
         {
-            if (e.Scene != this || e.Removing)
+            if (!Entities.Contains(e) || e.Removing)
             {
                 return;
             }
@@ -87,13 +86,12 @@ namespace Otter
 
         void Detach(Entity e)
         {
-            if (e.Scene != this || !e.Removing)
+            if (!e.Removing)
             {
                 return;
             }
             e.Removed();
             Entities.Remove(e);
-            e.Scene = null;
             e.Removing = false;
         }
 
@@ -109,7 +107,7 @@ namespace Otter
 
         public Tween Tween(object target, object values, float duration, float delay = 0)
         {
-            return tweener.Tween(target, values, duration, delay);
+            return Game.Instance.Tweener.Tween(target, values, duration, delay);
         }
 
         public T GetEntity<T>() where T : Entity
@@ -142,7 +140,6 @@ namespace Otter
 
         internal void UpdateScene()
         {
-            tweener.Update();
             Update();
             updating = true;
             foreach (Entity e in Entities.ToList())

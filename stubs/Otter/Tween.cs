@@ -115,8 +115,7 @@ namespace Otter
     }
 
     /// <summary>
-    /// The tweens of one scene or entity. A new tween takes its members over from older tweens of
-    /// the same target.
+    /// The game's tweens. A new tween takes its members over from older tweens of the same target.
     /// </summary>
     class Tweener
     {

@@ -124,13 +124,13 @@ namespace August2014Jam.Tests
                 block = new BreakableBlock(TheCaptain.X + 30, TheCaptain.Y - 25);
                 Core.ScenePlatforming.Add(block);
                 return null;
-            }), "1 C", Until(() => block.Scene == null, "", 40), (Func<string>)(() =>
+            }), "1 C", Until(() => !Core.ScenePlatforming.GetEntities<BreakableBlock>().Contains(block), "", 40), (Func<string>)(() =>
             {
                 shake = Field<float>(Core.ScenePlatforming, "shakeTimer");
                 return null;
             }), "60", "6 Down C", Until(() => { highest = Math.Min(highest, TheCaptain.Y); trail |= Core.ScenePlatforming.GetEntity<CaptainTrail>() != null; return false; }, "", 40));
 
-            Assert.Null(block.Scene);
+            Assert.DoesNotContain(block, Core.ScenePlatforming.GetEntities<BreakableBlock>());
             Assert.True(shake > 0);
             Assert.True(ground - highest > 10);
             Assert.True(trail);
@@ -156,8 +156,29 @@ namespace August2014Jam.Tests
             Assert.Equal(9, afterOne);
             Assert.Equal(9, duringStun);
             Assert.Equal(8, Field<int>(walker, "health"));
-            Assert.NotNull(walker.Scene);
-            Assert.Null(underLander.Scene);
+            Assert.Contains(walker, Core.ScenePlatforming.GetEntities<EnemyWalker>());
+            Assert.DoesNotContain(underLander, Core.ScenePlatforming.GetEntities<EnemyWalker>());
+        }
+
+        [Fact]
+        public void AWalkerKilledDuringItsTouchStillSendsTheCaptainBackAndDropsTheOre()
+        {
+            int ore = 0;
+            Play(ToFlatPlanet, Until(() => TheCaptain != null), "120", TakeOre, (Func<string>)(() =>
+            {
+                ore = Core.ScenePlatforming.GetEntities<TreasureBigOre>().Count;
+                return null;
+            }), "1 Num2", "10", "8 Right", "10", "1 Num8", "400");
+
+            Captain captain = TheCaptain;
+            Assert.Empty(Core.ScenePlatforming.GetEntities<EnemyWalker>());
+            Assert.InRange(captain.X - Core.ScenePlatforming.Ship.X, -16, 16);
+            Assert.True(captain.Collidable);
+            Assert.Equal(0, captain.WhiteOverlay);
+            Assert.Equal(0, Overlay.Instance.FadeBlack);
+            Assert.Equal(ore + 1, Core.ScenePlatforming.GetEntities<TreasureBigOre>().Count);
+            Assert.False(captain.HasTreasure);
+            Assert.Equal(0, Core.TreasureCollected);
         }
 
         [Fact]
