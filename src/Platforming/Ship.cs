@@ -320,9 +320,9 @@ namespace August2014Jam.Platforming
             engineVolume = Otter.Util.Clamp(engineVolume, 0, 1);
 
             float d = Otter.Util.Distance(X, Y, Scene.CameraCenterX, Scene.CameraCenterY);
-            // Engine loudness depends only on the distance to the camera centre: full at 0 and
-            // silent at 150 pixels or more.
-            Sounds.EngineLoop.Volume = Otter.Util.ScaleClamp(d, 0, 150, 1, 0);
+            // Engine loudness is the engine volume scaled by the distance to the camera centre:
+            // full at 0 and silent at 150 pixels or more.
+            Sounds.EngineLoop.Volume = engineVolume * Otter.Util.ScaleClamp(d, 0, 150, 1, 0);
 
             // Wobble
             image.Angle = Otter.Util.SinScale(Timer, -2, 2);

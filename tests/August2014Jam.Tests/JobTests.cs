@@ -105,6 +105,9 @@ namespace August2014Jam.Tests
         [Fact]
         public void LevelIsBuiltAndTheLanderDropsTheCaptainOff()
         {
+            float thrusting = 0, falling = -1;
+            Play(ToFlatPlanet, Until(() => Core.ScenePlatforming?.Ship?.Y > 90), (Func<string>)(() => { thrusting = Sounds.EngineLoop.Volume; return null; }),
+                Until(() => Core.ScenePlatforming.Ship.Y > 150), (Func<string>)(() => { falling = Sounds.EngineLoop.Volume; return null; }));
             Play(ToPlanet, Until(() => TheCaptain != null), "120");
 
             ScenePlatforming level = Core.ScenePlatforming;
@@ -113,6 +116,8 @@ namespace August2014Jam.Tests
             Assert.Single(level.GetEntities<TreasureBigOre>());
             Assert.True(TheCaptain.Overlap(TheCaptain.X, TheCaptain.Y + 1, CollisionTag.Ground, CollisionTag.Breakable));
             Assert.True(level.Ship.Y < TheCaptain.Y);
+            Assert.True(thrusting > 0);
+            Assert.Equal(0, falling);
         }
 
         [Fact]
