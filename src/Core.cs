@@ -48,6 +48,11 @@ namespace August2014Jam
             List<Destination> planets = SceneMap.GetEntities<Destination>();
             foreach (Destination p in planets)
             {
+                // A sound still loading is waited for, so that it is stopped with the others.
+                while (p.LoadingSound)
+                {
+                    System.Threading.Thread.Sleep(1);
+                }
                 if (p.SoundAmbience != null)
                 {
                     p.SoundAmbience.Stop();

@@ -23,6 +23,11 @@ namespace August2014Jam.Map
         bool loadingSound = false;
         BackgroundWorker soundLoader = new BackgroundWorker();
 
+        /// <summary>
+        /// True while the worker thread is still loading the ambient sound.
+        /// </summary>
+        public bool LoadingSound => soundLoader.IsBusy;
+
         List<string> syllables = new List<string>
         { 
             "a", "ai", "bu", "boo", "bara", "buo",

@@ -15,6 +15,7 @@ namespace August2014Jam.Map
         {
             image.Y = 230;
             image.Alpha = 0.7f;
+            AddGraphicGUI(image);
 
             Layer = -2500;
 
