@@ -77,9 +77,9 @@ namespace August2014Jam.Platforming
             movement.Axis = Core.Controller.AxisLeft;
             movement.JumpButton = Core.Controller.A;
 
-            // Collision tags 3 and 7 are the ones the movement treats as solid.
-            movement.AddCollision(3);
-            movement.AddCollision(7);
+            // Ground and breakable blocks are the ones the movement treats as solid.
+            movement.AddCollision(CollisionTag.Ground);
+            movement.AddCollision(CollisionTag.Breakable);
 
             AddComponent(movement);
             AddComponent(camera);

@@ -73,7 +73,7 @@ namespace August2014Jam.Platforming
             // itself; all vertical motion comes from gravity and ApplyThrust.
             movement.JumpButton = new Otter.Button("");
             movement.Collider = colliderGround;
-            movement.AddCollision((int)CollisionTag.Ground);
+            movement.AddCollision(CollisionTag.Ground);
 
             AddComponent(movement);
             // A ground hit while falling faster than 200 counts as a crash and plays the damage

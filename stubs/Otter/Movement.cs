@@ -85,11 +85,6 @@ namespace Otter
             this.gravity = gravity;
         }
 
-        public void AddCollision(params int[] tags)
-        {
-            solids.AddRange(tags);
-        }
-
         public void AddCollision(params Enum[] tags)
         {
             solids.AddRange(Collider.Numbers(tags));
