@@ -76,7 +76,7 @@ namespace August2014Jam.Map
             imageShadow.CenterOrigin();
             // Scales the shadow to the planet's diameter; for example, size 16 gives a 32 pixel
             // width.
-            imageShadow.Scale = (float)(size * 2) / (float)imageShadow.Width;
+            imageShadow.Scale = size * 2f / imageShadow.Width;
             imageShadow.Color = Core.ColorBlack;
             imageShadow.Alpha = Rand.Float(0.5f, 0.8f);
 
@@ -144,8 +144,7 @@ namespace August2014Jam.Map
         /// </summary>
         public bool CloseToOtherDestination()
         {
-            // Return false, if it doesn't collide.
-            return !(Collider.Collide(X, Y, CollisionTag.Destination, CollisionTag.HomeBase) == null);
+            return Collider.Collide(X, Y, CollisionTag.Destination, CollisionTag.HomeBase) != null;
         }
 
         public override void Added()
@@ -190,7 +189,7 @@ namespace August2014Jam.Map
                 var volume = Util.ScaleClamp(distance, Size, Size * 16f, 0.8f, 0f);
                 // The background load starts only once, when the ship first comes within hearing
                 // range; loadingSound blocks repeat starts while the worker runs.
-                if (SoundAmbience == null && volume > 0.0f && !loadingSound && SoundAmbience == null)
+                if (SoundAmbience == null && volume > 0.0f && !loadingSound)
                 {
                     // The handler is attached here and detached at the end of WorkLoadSound, so a
                     // later run does not execute it twice.

@@ -168,7 +168,7 @@ namespace August2014Jam.Map
             for (var i = 0; i < 300; i++)
             {
                 spinRate += 0.025f;
-                radiusScale -= 0.0033333334f;
+                radiusScale -= 1f / 300f;
                 hudtreasure.Y += 0.3f;
                 if (i == 240)
                 {

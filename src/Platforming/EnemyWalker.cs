@@ -204,7 +204,7 @@ namespace August2014Jam.Platforming
           sprite.Buffer(Animation.Walk);
       }
       // Zero speed counts as facing left.
-      sprite.FlippedX = Math.Sign(movement.Speed.X) == 1 ? false : true;
+      sprite.FlippedX = Math.Sign(movement.Speed.X) != 1;
 
       // Play animation
       sprite.Play();
@@ -220,7 +220,7 @@ namespace August2014Jam.Platforming
       cap.KillMovement();
       RemoveComponent(movement);
 
-      var ship = Scene.GetEntity<Ship>() as Ship;
+      var ship = Scene.GetEntity<Ship>();
 
       EventRouter.Publish(GameEvent.ShakeCamera, 50, 15);
       Sounds.EnemyTouch.Play();
